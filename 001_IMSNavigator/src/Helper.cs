@@ -1,0 +1,64 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IMS_Navigator
+{
+    //Helper class: These help our existing classes by providing functionality for the node and other UI elements.
+
+    //Change HyperLink Button
+    public static class Helper
+    {
+        public static HyperlinkButton Convert(HyperlinkButton hb)
+        {
+            string Text = (string)(hb.Content);
+
+            int i = 0;
+            string escapeMark = "";
+
+            while (i < Text.Length)
+            {
+                char marker = Text[i];
+
+                if (marker == '&')
+                    escapeMark = "&";
+
+                if (marker == '#' && escapeMark == "&" && i + 5 < Text.Length)
+                {
+                    escapeMark = Text.Substring(i + 1, 4);
+
+                    Text = Text.Remove(i - 1, 7);
+                }
+
+                if (i % 40 == 39)
+                {
+                    Text = Text.Insert(i, "\n");
+                    hb.Height += 20;
+                }
+                i++;
+            }
+            hb.Content = Text;
+            return hb;
+        }
+
+        //Change TextBlock
+        public static TextBlock Convert(TextBlock tb)
+        {
+            string Text = tb.Text;
+
+            int j = 0;
+            foreach (char marker in Text.ToCharArray())
+            {
+                if (j % 40 == 39)
+                {
+                    Text = Text.Insert(j, "\n");
+                    tb.Height += 20;
+                }
+                j++;
+            }
+            tb.Text = Text;
+            return tb;
+        }
+          
+    }
+}
