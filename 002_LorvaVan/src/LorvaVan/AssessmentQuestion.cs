@@ -66,6 +66,11 @@ namespace LorvaVan
             _Title = _Data.ItemTitle;
             _QuestionText = _Data.ItemText;
             _QuestionType = _Data.ItemType;
+            if (_Data.ImageURL != null)
+            {
+                aImage.ImageUrl = _Data.ImageURL;
+                aImage.Visible = true;
+            }
 
             if(_QuestionType == AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer)
             {
@@ -276,6 +281,7 @@ namespace LorvaVan
 
         private void tb_TextChanged(object sender, EventArgs e)
         {
+            hidResponseID.Value = ((TextBox)sender).Text;
             hidResponseText.Value = ((TextBox)sender).Text;
 
         }
