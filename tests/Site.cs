@@ -16,11 +16,21 @@ public class Site : IDisposable
     public Site()
     {
         process = Process.Start(new ProcessStartInfo("bash", "site.sh") { WorkingDirectory = Root, UseShellExecute = false });
-        for (int i = 0; ; i++)
+        for (int i = 0; !Answers(); i++)
         {
-            try { new Browser().Open("Login.aspx"); return; }
-            catch (AggregateException) when (i < 120) { System.Threading.Thread.Sleep(1000); }
+            if (i == 120)
+            {
+                Dispose();
+                throw new Exception("the site did not start");
+            }
+            System.Threading.Thread.Sleep(1000);
         }
+    }
+
+    private static bool Answers()
+    {
+        try { new Browser().Open("Login.aspx"); return true; }
+        catch (Exception) { return false; }
     }
 
     public void Dispose()
