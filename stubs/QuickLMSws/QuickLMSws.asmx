@@ -1,1 +1,2 @@
+<%-- Stand-in for the QuickLMSws server: see Service.cs. --%>
 <%@ WebService Language="C#" Class="QuickLMSws.Service" %>
