@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Web.Security;
 using System.Web.UI.WebControls;
 
