@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -23,12 +24,16 @@ namespace IMS_Navigator
                 if (marker == '&')
                     escapeMark = "&";
 
-                if (marker == '#' && escapeMark == "&" && i + 5 < Text.Length)
+                ushort code;
+                if (marker == '#' && escapeMark == "&" && i + 5 < Text.Length && Text[i + 5] == ';' &&
+                    ushort.TryParse(Text.Substring(i + 1, 4), NumberStyles.None, CultureInfo.InvariantCulture, out code))
                 {
                     escapeMark = Text.Substring(i + 1, 4);
 
-                    Text = Text.Remove(i - 1, 7);
+                    Text = Text.Remove(i - 1, 7).Insert(i - 1, ((char)code).ToString());
                 }
+                else if (marker != '&')
+                    escapeMark = "";
 
                 if (i % 40 == 39)
                 {
