@@ -30,7 +30,7 @@ public class Assessment
             if (line.Contains("xmlns"))
                 qti += "\n<questestinterop>";
             else if ( !line.Contains("!DOCTYPE"))
-                qti += line;
+                qti += line + "\n";
         }
         qtiFile.Close();
 
