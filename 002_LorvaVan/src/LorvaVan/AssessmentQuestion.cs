@@ -160,8 +160,8 @@ namespace LorvaVan
 
             foreach(AssessmentAnswer a in _Data.Answers)
             {
-                //check for multiple choice
-                if(hidResponseID.Value == a.Identifier)
+                //check for multiple choice; a multiple answer holds each chosen identifier, joined by "||"
+                if(Array.IndexOf(hidResponseID.Value.Split(new string[] { "||" }, StringSplitOptions.None), a.Identifier) != -1)
                 {
                     foreach(AssessmentResponse r in a.Responses)
                     {
@@ -222,7 +222,7 @@ namespace LorvaVan
             {
                 if(_Data.ItemType == AssessmentItem.ItemTypes.MultipleChiceMultipleAnswer || Data.ItemType == AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer)
                 {
-                    if(hidResponseID.Value == a.Identifier)
+                    if(Array.IndexOf(hidResponseID.Value.Split(new string[] { "||" }, StringSplitOptions.None), a.Identifier) != -1)
                     {
                         if(a.Responses.Count > 0)
                         {
