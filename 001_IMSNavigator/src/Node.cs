@@ -231,7 +231,7 @@ public class Node:StackPanel
                 else if (res.Type == "imstiptdd_xmlv1p0") //LTI -Basic- Resource!
                 {
                     web.SetStyleAttribute("display", "block");
-                    web.SetAttribute("src", "LTILoader.aspx?ToolID=" + res.Title + "&ProviderURL=" + res.Reference);
+                    web.SetAttribute("src", "LTILoader.aspx?ToolID=" + HttpUtility.UrlEncode(res.Title) + "&ProviderURL=" + HttpUtility.UrlEncode(res.Reference));
                     nonWeb.SetStyleAttribute("display", "none");
                 }
             }

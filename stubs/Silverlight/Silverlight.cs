@@ -217,5 +217,6 @@ namespace System.Windows.Browser
     public static class HttpUtility
     {
         public static string HtmlEncode(string html) { return System.Net.WebUtility.HtmlEncode(html); }
+        public static string UrlEncode(string url) { return System.Net.WebUtility.UrlEncode(url); }
     }
 }
