@@ -34,12 +34,12 @@ public class LorvaVanTests
     }
 
     [Fact]
-    public void AssessmentRules_UnknownProfileQuotedAnswerTextAndMissingScoreLimits()
+    public void AssessmentRules_UnknownProfileQuotedAnswerTextMissingScoreLimitsAndWrappedTags()
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, "<?xml version=\"1.0\"?>\n<questestinterop xmlns=\"x\">\n<item><itemmetadata><qtimetadata><qtimetadatafield>" +
             "<fieldlabel>cc_profile</fieldlabel><fieldentry>cc.unknown</fieldentry></qtimetadatafield></qtimetadata></itemmetadata>" +
-            "<presentation><response_lid><render_choice><response_label ident=\"Q\"><material><mattext>It's \"x\"</mattext></material>" +
+            "<presentation><response_lid><render_choice><response_label\nident=\"Q\"><material><mattext>It's \"x\"</mattext></material>" +
             "</response_label></render_choice></response_lid></presentation><resprocessing><outcomes varname=\"SCORE\"/>" +
             "<respcondition><conditionvar><varequal>it's \"x\"</varequal></conditionvar><setvar varname=\"SCORE\">5</setvar></respcondition>" +
             "</resprocessing></item>\n</questestinterop>\n");
@@ -70,12 +70,13 @@ public class LorvaVanTests
     {
         Browser visitor = new Browser();
         visitor.Open("Quiz.aspx");
-        string html = visitor.Submit("Question0$ctl00", "C", "Question1$ctl00", "F", "Question2$ctl00$0", "S",
+        string html = visitor.Submit("Question0$ctl00", "C", "Question1$ctl00", "F", "Question2$ctl00$0", "S", "Question2$ctl00$2", "H",
             "Question3$ctl00", "Rome", "Question4$ctl00", "Pacific", "Question5$ctl00", "My town", "btnSubmit", "Submit");
 
         Assert.Contains("color:Black;font-size:12pt;\">Nice is on the coast.", html);
         Assert.Contains("color:DarkRed;font-size:12pt;\">It does flow through Paris.", html);
         Assert.Contains("color:DarkGreen;font-size:12pt;\">The Seine is in France.", html);
+        Assert.Contains("color:DarkRed;font-size:12pt;\">The Thames is in England.", html);
         Assert.Contains("color:DarkGreen;font-size:12pt;\">Right: Rome.", html);
         Assert.DoesNotContain("Question4_pnlFeedback", html);
         Assert.Contains("Score: 200", html);

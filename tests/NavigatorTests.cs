@@ -51,7 +51,7 @@ public class NavigatorTests
         Assert.StartsWith("5\nWebContent: display=none src=Courses/sample/intro.html\nNonWebContent: display=block innerHTML=<div style='font-size: 20pt; " +
             "font-weight: bold;'>Quiz</div><br>quiz.xml", states[6]);
         Assert.StartsWith("7\nWebContent: display=block src=http://www.example.org/reading.html\nNonWebContent: display=none", states[7]);
-        Assert.StartsWith("8\nWebContent: display=block src=LTILoader.aspx?ToolID=practice-tool&ProviderURL=http://tools.example.org/launch", states[8]);
+        Assert.StartsWith("8\nWebContent: display=block src=LTILoader.aspx?ToolID=practice-tool&ProviderURL=http%3A%2F%2Ftools.example.org%2Flaunch", states[8]);
     }
 
     [Fact]
@@ -67,14 +67,15 @@ public class NavigatorTests
     }
 
     [Fact]
-    public void HelperConvertBreaksTextEvery40CharactersAndDropsEscapes()
+    public void HelperConvertBreaksTextEvery40CharactersAndDecodesEscapes()
     {
         TextBlock tb = Helper.Convert(new TextBlock { Text = new string('a', 85), Height = 10 });
         Assert.Equal(new[] { 39, 39, 7 }, System.Array.ConvertAll(tb.Text.Split('\n'), s => s.Length));
         Assert.Equal(50, tb.Height);
 
         HyperlinkButton hb = Helper.Convert(new HyperlinkButton { Content = "Caf&#0233; menu " + new string('b', 40), Height = 20 });
-        Assert.Equal("Caf menu " + new string('b', 30) + "\n" + new string('b', 10), hb.Content);
+        Assert.Equal("Caf\u00e9 menu " + new string('b', 29) + "\n" + new string('b', 11), hb.Content);
         Assert.Equal(40, hb.Height);
+        Assert.Equal("Q&A week #1234; notes", Helper.Convert(new HyperlinkButton { Content = "Q&A week #1234; notes" }).Content);
     }
 }
