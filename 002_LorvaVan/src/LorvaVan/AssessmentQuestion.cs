@@ -160,8 +160,8 @@ namespace LorvaVan
 
             foreach(AssessmentAnswer a in _Data.Answers)
             {
-                //check for multiple choice; a multiple answer holds each chosen identifier, joined by "||"
-                if(Array.IndexOf(hidResponseID.Value.Split(new string[] { "||" }, StringSplitOptions.None), a.Identifier) != -1)
+                //check for multiple choice
+                if(IsChosen(a))
                 {
                     foreach(AssessmentResponse r in a.Responses)
                     {
@@ -222,7 +222,7 @@ namespace LorvaVan
             {
                 if(_Data.ItemType == AssessmentItem.ItemTypes.MultipleChiceMultipleAnswer || Data.ItemType == AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer)
                 {
-                    if(Array.IndexOf(hidResponseID.Value.Split(new string[] { "||" }, StringSplitOptions.None), a.Identifier) != -1)
+                    if(IsChosen(a))
                     {
                         if(a.Responses.Count > 0)
                         {
@@ -250,6 +250,12 @@ namespace LorvaVan
             re.Score = -1;
             re.RefId = hidResponseText.Value;
             return re;
+        }
+
+        // hidResponseID holds the chosen identifier; a multiple answer holds each one, joined by "||".
+        private bool IsChosen(AssessmentAnswer a)
+        {
+            return Array.IndexOf(hidResponseID.Value.Split(new string[] { "||" }, StringSplitOptions.None), a.Identifier) != -1;
         }
 
         private void cbl_SelectedIndexChanged(object sender, EventArgs e)
