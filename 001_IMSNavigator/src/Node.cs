@@ -200,14 +200,14 @@ public class Node:StackPanel
                 res = (IMS_Navigator.QuickLMSws.Resource)DC;
                 if (res.Type == "webcontent")
                 {
-                    web.SetStyleAttribute("display", "block"); ;
+                    web.SetStyleAttribute("display", "block");
                     //Embed the content using IFrames!
                     web.SetAttribute("src", "Courses/" + FName + "/" + res.Reference);
                     nonWeb.SetStyleAttribute("display", "none");
                 }
                 else if (res.Type == "imswl_xmlv1p0")
                 {
-                    web.SetStyleAttribute("display", "block"); ;
+                    web.SetStyleAttribute("display", "block");
                     //Embed the Web Link!
                     web.SetAttribute("src", res.Reference);
                     nonWeb.SetStyleAttribute("display", "none");
@@ -215,7 +215,7 @@ public class Node:StackPanel
 //Currently, the "linking" and the "identification" aspects have been de-linked. Now, for a Discussion Topic, we need to display non-web.
                 else if (res.Type == "imsdt_xmlv1p0")
                 {
-                    web.SetStyleAttribute("display", "none"); ;
+                    web.SetStyleAttribute("display", "none");
                     //Change the non-web div appropriately.
                     nonWeb.SetProperty("innerHTML", "<div style='font-size: 20pt; font-weight: bold;'>" + HttpUtility.HtmlEncode(res.Title) + "</div><br>");
                     nonWeb.SetProperty("innerHTML", nonWeb.GetProperty("innerHTML") + res.Reference);
