@@ -226,8 +226,7 @@ namespace LorvaVan
                     {
                         if(a.Responses.Count > 0)
                         {
-                            AssessmentResponse ar = a.Responses[0];
-                            ar.RefId = hidResponseText.Value;
+                            a.Responses[0].RefId = hidResponseText.Value;
                             return a.Responses[0];
                         }
                     }
@@ -238,9 +237,8 @@ namespace LorvaVan
                     {
                         if(hidResponseID.Value == r.Pattern)
                         {
-                            AssessmentResponse ar = r;
-                            ar.RefId = hidResponseText.Value;
-                            return ar;
+                            r.RefId = hidResponseText.Value;
+                            return r;
                         }
                     }
                 }
