@@ -50,14 +50,14 @@ public class Assessment
             // Unrecognised profiles keep the constructor's MultipleChoiceSingleAnswer. True/false
             // is treated as single-answer choice. If there are several entries, the last one that
             // matches wins.
-            foreach (XPathNavigator interationType in item.Select("./itemmetadata/qtimetadata/qtimetadatafield/fieldlabel[. = 'cc_profile']/parent::node()/fieldentry"))
+            foreach (XPathNavigator interactionType in item.Select("./itemmetadata/qtimetadata/qtimetadatafield/fieldlabel[. = 'cc_profile']/parent::node()/fieldentry"))
             {
-                if (interationType.Value == "cc.multiple_choice.v0p1")  tItem.ItemType = AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer;
-                if (interationType.Value == "cc.true_false.v0p1")       tItem.ItemType = AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer;
-                if (interationType.Value == "cc.fib.v0p1")              tItem.ItemType = AssessmentItem.ItemTypes.Text;
-                if (interationType.Value == "cc.multiple_response.v0p1")tItem.ItemType = AssessmentItem.ItemTypes.MultipleChiceMultipleAnswer;
-                if (interationType.Value == "cc.pattern_match.v0p1")    tItem.ItemType = AssessmentItem.ItemTypes.PatternMatch;
-                if (interationType.Value == "cc.essay.v0p1")            tItem.ItemType = AssessmentItem.ItemTypes.Essay;
+                if (interactionType.Value == "cc.multiple_choice.v0p1")  tItem.ItemType = AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer;
+                if (interactionType.Value == "cc.true_false.v0p1")       tItem.ItemType = AssessmentItem.ItemTypes.MultipleChoiceSingleAnswer;
+                if (interactionType.Value == "cc.fib.v0p1")              tItem.ItemType = AssessmentItem.ItemTypes.Text;
+                if (interactionType.Value == "cc.multiple_response.v0p1")tItem.ItemType = AssessmentItem.ItemTypes.MultipleChiceMultipleAnswer;
+                if (interactionType.Value == "cc.pattern_match.v0p1")    tItem.ItemType = AssessmentItem.ItemTypes.PatternMatch;
+                if (interactionType.Value == "cc.essay.v0p1")            tItem.ItemType = AssessmentItem.ItemTypes.Essay;
             }
 
             // Each loop overwrites the value, so the last match wins. A hotspot image beats a
@@ -125,14 +125,14 @@ public class Assessment
             }
             // Responses are built only after every answer has been collected, because each
             // condition is tested against each answer.
-            foreach (XPathNavigator setVar in item.Select("./resprocessing/respcondition"))
+            foreach (XPathNavigator respCondition in item.Select("./resprocessing/respcondition"))
             {
                 foreach (AssessmentAnswer tAnswer in tItem.Answers)
                 {
                     // The two parent steps climb from varequal through conditionvar back to this
                     // respcondition. Each of the five queries that matches adds its own response,
                     // so one condition can give an answer more than one response.
-                    foreach (XPathNavigator rCondition in setVar.Select("./conditionvar/varequal[. = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
+                    foreach (XPathNavigator rCondition in respCondition.Select("./conditionvar/varequal[. = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
                     {
                         AssessmentResponse tResponse = new AssessmentResponse();
                         tResponse.RefId = tAnswer.Identifier;
@@ -150,7 +150,7 @@ public class Assessment
                         }
                         tAnswer.Responses.Add(tResponse);
                     }
-                    foreach (XPathNavigator rCondition in setVar.Select("./conditionvar/varsubstring[. = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
+                    foreach (XPathNavigator rCondition in respCondition.Select("./conditionvar/varsubstring[. = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
                     {
                         AssessmentResponse tResponse = new AssessmentResponse();
                         tResponse.RefId = tAnswer.Identifier;
@@ -168,7 +168,7 @@ public class Assessment
                         }
                         tAnswer.Responses.Add(tResponse);
                     }
-                    foreach (XPathNavigator rCondition in setVar.Select("./conditionvar/varequal[@respident = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
+                    foreach (XPathNavigator rCondition in respCondition.Select("./conditionvar/varequal[@respident = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
                     {
                         AssessmentResponse tResponse = new AssessmentResponse();
                         tResponse.RefId = tAnswer.Identifier;
@@ -189,7 +189,7 @@ public class Assessment
 
                         tAnswer.Responses.Add(tResponse);
                     }
-                    foreach (XPathNavigator rCondition in setVar.Select("./conditionvar/varsubstring[@respident = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
+                    foreach (XPathNavigator rCondition in respCondition.Select("./conditionvar/varsubstring[@respident = " + XPathLiteral(tAnswer.Identifier) + "]/parent::node()/parent::node()"))
                     {
                         AssessmentResponse tResponse = new AssessmentResponse();
                         tResponse.RefId = tAnswer.Identifier;
@@ -213,7 +213,7 @@ public class Assessment
                     // Only the answer text is lower-cased, and XPath equality is case-sensitive,
                     // so an answer "True" matches a varequal of "true" but never "True". Answers
                     // from response_str have empty text, so they match only an empty varequal.
-                    foreach (XPathNavigator rCondition in setVar.Select("./conditionvar/varequal[. = " + XPathLiteral(tAnswer.AnswerText.ToLower()) + "]/parent::node()/parent::node()"))
+                    foreach (XPathNavigator rCondition in respCondition.Select("./conditionvar/varequal[. = " + XPathLiteral(tAnswer.AnswerText.ToLower()) + "]/parent::node()/parent::node()"))
                     {
                         AssessmentResponse tResponse = new AssessmentResponse();
                         tResponse.RefId = tAnswer.Identifier;
