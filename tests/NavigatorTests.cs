@@ -77,5 +77,6 @@ public class NavigatorTests
         Assert.Equal("Caf\u00e9 menu " + new string('b', 29) + "\n" + new string('b', 11), hb.Content);
         Assert.Equal(40, hb.Height);
         Assert.Equal("Q&A week #1234; notes", Helper.Convert(new HyperlinkButton { Content = "Q&A week #1234; notes" }).Content);
+        Assert.Equal("\u041f\u0440\u0430", Helper.Convert(new HyperlinkButton { Content = "&#1055;&#1088;&#1072;" }).Content);
     }
 }

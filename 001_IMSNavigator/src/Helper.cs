@@ -31,6 +31,7 @@ namespace IMS_Navigator
                     escapeMark = Text.Substring(i + 1, 4);
 
                     Text = Text.Remove(i - 1, 7).Insert(i - 1, ((char)code).ToString());
+                    continue; //The character after the escape now stands at i: look at it before moving on.
                 }
                 else if (marker != '&')
                     escapeMark = "";
